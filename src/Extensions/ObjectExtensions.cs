@@ -49,10 +49,10 @@ namespace Plugin.Sdk.Extensions
         {
             var fullCipher = Convert.FromBase64String(cipherText);
             var iv = new byte[16];
-            var cipher = new byte[16];
+            var cipher = new byte[fullCipher.Length - iv.Length];
 
             Buffer.BlockCopy(fullCipher, 0, iv, 0, iv.Length);
-            Buffer.BlockCopy(fullCipher, iv.Length, cipher, 0, iv.Length);
+            Buffer.BlockCopy(fullCipher, iv.Length, cipher, 0, cipher.Length);
 
             var key = Encoding.UTF8.GetBytes(keyGuid.ToString().Replace("-", string.Empty).ToUpper());
             using (var aesAlg = Aes.Create())

@@ -1,0 +1,10 @@
+// Stand-in for the maker's TerminalService.Sdk, the client of the terminal server: a plain type, no server is called.
+using System;
+
+namespace TerminalService.Sdk.Interfaces
+{
+    public interface IDeviceService
+    {
+        Guid TryGetDeviceGuid();
+    }
+}

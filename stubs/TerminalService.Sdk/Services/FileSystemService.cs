@@ -1,0 +1,9 @@
+// Stand-in for the maker's TerminalService.Sdk, the client of the terminal server: a plain type, no server is called.
+using TerminalService.Sdk.Interfaces;
+
+namespace TerminalService.Sdk.Services
+{
+    public class FileSystemService : IFileSystemService
+    {
+    }
+}
