@@ -65,6 +65,7 @@ namespace Plugin.Sdk.Tests
             var keycloak = container.Resolve<KeycloakClientOptions>();
 
             Assert.Equal(("master", "TestPlugin", "secret-token"), (keycloak.Realm, keycloak.Login, keycloak.Password));
+            Assert.StartsWith("https://", keycloak.Server);
             Assert.Same(container.Resolve<ITerminalService>(), container.Resolve<ITerminalService>());
             Assert.Equal(Guid.Empty, container.Resolve<IDeviceService>().TryGetDeviceGuid());
             Assert.NotNull(container.Resolve<IFileSystemService>());

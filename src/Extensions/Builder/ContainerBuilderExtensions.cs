@@ -97,7 +97,7 @@ namespace Plugin.Sdk.Extensions.Builder
                     var settings = ctx.Resolve<IGeneralConstantsService>();
                     return new KeycloakClientOptions
                     {
-                        Server = settings.ReleaseType == "dev" ? "http://203.0.113.10:6452" : "http://203.0.113.10:6452",
+                        Server = settings.ReleaseType == "dev" ? "https://203.0.113.10:6452" : "https://203.0.113.10:6452",
                         Realm = "master",
                         Login = settings.ComponentKey,
                         Password = settings.ComponentToken
