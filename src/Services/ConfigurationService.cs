@@ -61,7 +61,7 @@ namespace Plugin.Sdk.Services
                 try
                 {
                     path = GetBackupConfigFilePath();
-                    if (File.Exists(path)) 
+                    if (File.Exists(path) && File.GetLastWriteTimeUtc(path) >= File.GetLastWriteTimeUtc(GetConfigFilePath()))
                         return config = GetConfigAsObject(File.ReadAllText(path));
                 }
                 catch (Exception ex)
