@@ -115,6 +115,7 @@ namespace Plugin.Sdk.Services
             catch (Exception ex)
             {
                 _logger.Information(ex, "An error occurred while saving the config: {ErrorMessage}", ex.Message);
+                throw;
             }
         }
 
