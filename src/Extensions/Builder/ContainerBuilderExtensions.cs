@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Autofac;
@@ -52,7 +53,7 @@ namespace Plugin.Sdk.Extensions.Builder
             return builder;
         }
 
-        public static ContainerBuilder RegisterTerminalServiceComponents(this ContainerBuilder builder, Func<IComponentContext, System.Collections.Generic.Dictionary<string, string>> getTags)
+        public static ContainerBuilder RegisterTerminalServiceComponents(this ContainerBuilder builder, Func<IComponentContext, Dictionary<string, string>> getTags)
         {
             builder.Register(ctx =>
                 {
@@ -64,7 +65,7 @@ namespace Plugin.Sdk.Extensions.Builder
                         deviceGuid = generalTerminal.TerminalId;
 
                     var attributes =
-                        new System.Collections.Generic.Dictionary<string, object>
+                        new Dictionary<string, object>
                         {
                             {"Iiko.Terminal.Id", generalTerminal.TerminalId},
                             {"Iiko.Terminal.Name", generalTerminal.TerminalName},
