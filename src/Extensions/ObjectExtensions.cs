@@ -156,8 +156,7 @@ namespace Plugin.Sdk.Extensions
             var trimFormatChars = new[] { ';', ':', ',', '.', ' ' };
             var cultureInfo = CultureInfo.CreateSpecificCulture("ru-RU");
             cultureInfo.Calendar.TwoDigitYearMax = 2099;
-            var style = DateTimeStyles.None;
-            return DateTime.TryParse(dateString.Trim().TrimEnd(trimFormatChars), cultureInfo, style, out var dateTime)
+            return DateTime.TryParse(dateString.Trim().TrimEnd(trimFormatChars), cultureInfo, DateTimeStyles.None, out var dateTime)
                 ? GetDate(dateTime, minDate) : minDate;
         }
         public static decimal AddPercent(this object value, object percentValue)
