@@ -141,9 +141,9 @@ namespace Plugin.Sdk.Services
             string folderPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
             string backupFileFolders = Path.Combine(folderPath, "VersionControl", "UpdateSystem", "backup", "plugins");
             string directory = new DirectoryInfo(_generalTerminal.ConfigsDirectoryPath).Name;
-            string generalConfigFile = Path.Combine(backupFileFolders, directory, ConfigFileName);
-            _logger.Information("GetBackupConfigFilePath: " + generalConfigFile);
-            return generalConfigFile;
+            string backupConfigFilePath = Path.Combine(backupFileFolders, directory, ConfigFileName);
+            _logger.Information("GetBackupConfigFilePath: " + backupConfigFilePath);
+            return backupConfigFilePath;
         }
     }
 }
